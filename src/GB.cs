@@ -118,7 +118,7 @@ public class GB : MonoBehaviour
 
     private void Start()
     {
-
+        PlayGamesPlatform.Activate();
     }
 
     private void LateUpdate()
