@@ -37,7 +37,7 @@ namespace GooglePlayGames
         public void LoadScores(string leaderboardID, Action<IScore[]> callback)
         {
             long kept;
-            callback(best.TryGetValue(leaderboardID, out kept) ? new IScore[] { new Score(leaderboardID, kept, 1) } : new IScore[0]);
+            callback(best.TryGetValue(leaderboardID, out kept) ? new IScore[] { new Score(kept, 1) } : new IScore[0]);
         }
 
         public void ShowLeaderboardUI()
@@ -59,14 +59,11 @@ namespace GooglePlayGames
 
         private sealed class Score : IScore
         {
-            public Score(string leaderboardID, long value, int rank)
+            public Score(long value, int rank)
             {
-                this.leaderboardID = leaderboardID;
                 this.value = value;
                 this.rank = rank;
             }
-
-            public string leaderboardID { get; private set; }
 
             public long value { get; private set; }
 

@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0, true)
         {
             foreach (Type type in components)
@@ -34,8 +32,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return t; } }
-
-        public GameObject gameObject { get { return this; } }
 
         public bool activeSelf { get { return active; } }
 
@@ -146,8 +142,6 @@ namespace UnityEngine
         }
 
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
-
-        public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
 
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
 

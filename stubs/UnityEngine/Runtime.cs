@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
-        public static float realtimeSinceStartup { get { return (float)real; } }
-
         public static float fixedDeltaTime { get { return 0.02f; } }
 
         public static int frameCount { get; private set; }

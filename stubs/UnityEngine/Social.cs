@@ -13,8 +13,6 @@ namespace UnityEngine.SocialPlatforms
 
     public interface IScore
     {
-        string leaderboardID { get; }
-
         long value { get; }
 
         string formattedValue { get; }
