@@ -26,6 +26,25 @@ public class BookTests
     }
 
     [Fact]
+    public void TheShippedTextsLoadInTheChosenLanguageWithTheSharedCodes()
+    {
+        try
+        {
+            Book.clear();
+            Book.language = "ENG";
+            Book.load_XML_ResCode("Underline", "C1/AlphaSeven");
+            Assert.Equal("Forget what?", Book.read("A7_C1_042"));
+            Assert.Equal("[face=player][next]", Book.readCode("A7_C1_042"));
+            Book.clear();
+            Book.language = "SPA";
+            Book.load_XML_ResCode("Underline", "C1/AlphaSeven");
+            Assert.Equal("¿Olvidas qué?", Book.read("A7_C1_042"));
+            Assert.Equal("[face=player][next]", Book.readCode("A7_C1_042"));
+        }
+        finally { Book.language = "ENG"; }
+    }
+
+    [Fact]
     public void TextWidthCountsEachCharacterClass()
     {
         Assert.Equal(8, Book.count("Hi!"));
