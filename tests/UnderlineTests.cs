@@ -152,7 +152,7 @@ public class UnderlineTests
         AUntil(() => Branching);
         Assert.Equal(new[] { "Detective.", "Theta.", "Claire.", "Beta.", "James." }, Options());
         Press("Down", "A");
-        AUntil(() => Said == "Write it down: Theta.");
+        AUntil(() => Said == "Noted: Theta.");
         AUntil(() => Branching);
         Assert.Equal(new[] { "Who are you, really?", "Where do I start?", "Give me a moment." }, Options());
         World.Press("Right");
