@@ -98,16 +98,17 @@ namespace UnityEngine
 
         public Vector2 offset { get; set; }
 
-        internal bool simulatedBody
+        /// <summary>The body of the collider: on its object or the nearest parent, as in Unity.</summary>
+        internal Rigidbody2D body
         {
             get
             {
                 for (Transform t = transform; !(t is null); t = t.parent)
                 {
-                    Rigidbody2D body = t.GetComponent<Rigidbody2D>();
-                    if (body != null) return body.simulated;
+                    Rigidbody2D found = t.GetComponent<Rigidbody2D>();
+                    if (found != null) return found;
                 }
-                return false;
+                return null;
             }
         }
     }

@@ -193,19 +193,23 @@ namespace UnityEngine
             }
         }
 
-        // The 2D contacts: boxes that start to overlap this frame, one of them with a simulated Rigidbody2D.
+        // The 2D contacts: boxes that start to overlap this frame, one of them with a simulated Rigidbody2D. As in Unity, a
+        // box whose body is not simulated takes no part.
         private static void Contacts()
         {
             List<BoxCollider2D> boxes = new List<BoxCollider2D>();
             foreach (GameObject go in Objects())
                 foreach (Component component in go.components)
-                    if (component is BoxCollider2D && ((BoxCollider2D)component).enabled) boxes.Add((BoxCollider2D)component);
+                {
+                    BoxCollider2D box = component as BoxCollider2D;
+                    if (box != null && box.enabled && (box.body == null || box.body.simulated)) boxes.Add(box);
+                }
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < boxes.Count; i++)
                 for (int j = i + 1; j < boxes.Count; j++)
                 {
                     BoxCollider2D a = boxes[i], b = boxes[j];
-                    if (a.owner == b.owner || !a.Overlaps(b) || !(a.simulatedBody || b.simulatedBody)) continue;
+                    if (a.owner == b.owner || !a.Overlaps(b) || (a.body == null && b.body == null)) continue;
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
                     if (a.isTrigger || b.isTrigger)
