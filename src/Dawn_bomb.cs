@@ -38,7 +38,7 @@ public class Dawn_bomb : MonoBehaviour {
 				// before it is disabled.
 				StartCoroutine(waitForDisable());
 			}
-		} else {
+		} else if (GetComponent<SpriteRenderer>().enabled) {
 			gameObject.SetActive(false);
 		}
 	}
