@@ -26,6 +26,14 @@ public static class Build
         return label;
     }
 
+    /// <summary>A text that starts hidden.</summary>
+    public static GameObject Hidden(Transform parent, string name, string text)
+    {
+        GameObject go = Text(name, parent, text).gameObject;
+        go.SetActive(false);
+        return go;
+    }
+
     public static Image Image(string name, Transform parent)
     {
         return Object(name, parent, typeof(RectTransform), typeof(Image)).GetComponent<Image>();
@@ -48,6 +56,19 @@ public static class Build
         AudioClip[] clips = new AudioClip[count];
         for (int i = 0; i < count; i++) clips[i] = AudioClip.Create("clip" + i, Mathf.RoundToInt(seconds * 44100), 1, 44100, false);
         return clips;
+    }
+
+    /// <summary>A game's score screen, hidden, with its twelve boards named board 1 to 12.</summary>
+    public static GameObject ScoreScreen(Transform parent, string board, string help)
+    {
+        ScoreScreen score = Object("ScoreScreen", parent, typeof(RectTransform), typeof(ScoreScreen)).GetComponent<ScoreScreen>();
+        score.leaderboards = new string[12];
+        for (int i = 0; i < 12; i++) score.leaderboards[i] = board + (i + 1);
+        score.scoreText = Text("ScoreText", score.transform);
+        score.boardText = Text("BoardText", score.transform);
+        Text("Help", score.transform, help);
+        score.gameObject.SetActive(false);
+        return score.gameObject;
     }
 
     /// <summary>Finds an object by its path from an active root, inactive children too.</summary>

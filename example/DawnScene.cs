@@ -61,18 +61,11 @@ public static class DawnScene
         for (int i = 0; i < 4; i++) dawn.bear.point[i] = global::Build.Image("Point" + i, dawn.hud.transform);
         dawn.title = global::Build.Text("Title", ui, "DAWN").gameObject;
         dawn.pressButton = global::Build.Text("PressButton", dawn.title.transform, "PRESS ANY BUTTON");
-        dawn.intro = Hidden(ui, "Intro", "A: RUN AND JUMP  START: PAUSE");
-        dawn.pause = Hidden(ui, "Pause", "PAUSE");
-        dawn.gameOver = Hidden(ui, "GameOver", "GAME OVER\nPRESS ANY BUTTON");
+        dawn.intro = global::Build.Hidden(ui, "Intro", "A: RUN AND JUMP  START: PAUSE");
+        dawn.pause = global::Build.Hidden(ui, "Pause", "PAUSE");
+        dawn.gameOver = global::Build.Hidden(ui, "GameOver", "GAME OVER\nPRESS ANY BUTTON");
 
-        ScoreScreen score = global::Build.Object("ScoreScreen", ui, typeof(RectTransform), typeof(ScoreScreen)).GetComponent<ScoreScreen>();
-        score.leaderboards = new string[12];
-        for (int i = 0; i < 12; i++) score.leaderboards[i] = "DAWN " + (i + 1);
-        score.scoreText = global::Build.Text("ScoreText", score.transform);
-        score.boardText = global::Build.Text("BoardText", score.transform);
-        global::Build.Text("Keys", score.transform, "LEFT/RIGHT: BOARDS  A: AGAIN  B: TITLE");
-        dawn.scoreScreen = score.gameObject;
-        dawn.scoreScreen.SetActive(false);
+        dawn.scoreScreen = global::Build.ScoreScreen(ui, "DAWN ", "LEFT/RIGHT: BOARDS  A: AGAIN  B: TITLE");
     }
 
     /// <summary>An object with a blank sprite of that size and, unless box is null, a box collider as big (a trigger when box).</summary>
@@ -84,13 +77,6 @@ public static class DawnScene
         BoxCollider2D collider = go.AddComponent<BoxCollider2D>();
         collider.size = new Vector2(width, height);
         collider.isTrigger = box.Value;
-        return go;
-    }
-
-    private static GameObject Hidden(Transform parent, string name, string text)
-    {
-        GameObject go = global::Build.Text(name, parent, text).gameObject;
-        go.SetActive(false);
         return go;
     }
 }

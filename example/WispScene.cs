@@ -71,17 +71,11 @@ public static class WispScene
         Text title = global::Build.Text("Title", canvas, "WISP");
         wisp.title = title.gameObject;
         wisp.pressButton = global::Build.Text("PressButton", title.transform, "PRESS START");
-        wisp.intro = Hidden(global::Build.Text("Intro", canvas, "SPLIT THE WISPS BEFORE THEY REACH YOU"));
-        wisp.pause = Hidden(global::Build.Text("Pause", canvas, "PAUSE"));
-        wisp.gameOver = Hidden(global::Build.Text("GameOver", canvas, "GAME OVER"));
+        wisp.intro = global::Build.Hidden(canvas, "Intro", "SPLIT THE WISPS BEFORE THEY REACH YOU");
+        wisp.pause = global::Build.Hidden(canvas, "Pause", "PAUSE");
+        wisp.gameOver = global::Build.Hidden(canvas, "GameOver", "GAME OVER");
 
-        ScoreScreen score = global::Build.Object("ScoreScreen", canvas, typeof(RectTransform), typeof(ScoreScreen)).GetComponent<ScoreScreen>();
-        score.leaderboards = new string[12];
-        for (int i = 0; i < 12; i++) score.leaderboards[i] = "WISP_" + (i + 1);
-        score.scoreText = global::Build.Text("ScoreText", score.transform);
-        score.boardText = global::Build.Text("BoardText", score.transform);
-        global::Build.Text("Help", score.transform, "A: AGAIN  B: TITLE  < >: BOARDS");
-        wisp.scoreScreen = Hidden(score);
+        wisp.scoreScreen = global::Build.ScoreScreen(canvas, "WISP_", "A: AGAIN  B: TITLE  < >: BOARDS");
     }
 
     private static BoxCollider2D Wall(string name, Vector2 position, Vector2 size)
@@ -106,11 +100,5 @@ public static class WispScene
         script.layerSpeaker = layerSpeaker;
         ball.SetActive(false);
         return ball;
-    }
-
-    private static GameObject Hidden(Component component)
-    {
-        component.gameObject.SetActive(false);
-        return component.gameObject;
     }
 }
