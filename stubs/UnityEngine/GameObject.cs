@@ -62,24 +62,11 @@ namespace UnityEngine
             Host.ActiveChanged(this, was);
         }
 
-        /// <summary>Finds an active object by name, or by a path of names from a root ("a/b").</summary>
+        /// <summary>Finds an active object by name.</summary>
         public static GameObject Find(string name)
         {
-            string[] path = name.Trim('/').Split(new[] { '/' }, 2);
-            foreach (GameObject root in Host.roots)
-            {
-                if (!root.activeInHierarchy) continue;
-                if (path.Length == 1)
-                {
-                    foreach (GameObject go in Host.Tree(root, true))
-                        if (go.name == name) return go;
-                }
-                else if (root.name == path[0])
-                {
-                    Transform found = root.transform.Find(path[1]);
-                    if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
-                }
-            }
+            foreach (GameObject go in Host.Objects())
+                if (go.name == name) return go;
             return null;
         }
     }
