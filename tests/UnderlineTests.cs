@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Underline (scene 3) played through its shipped texts, press by press as /work/notes/ul-data.md walks it.
+/// Underline (scene 3) played through its shipped texts, press by press.
 /// </summary>
 public class UnderlineTests
 {
