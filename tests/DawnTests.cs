@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -19,13 +18,6 @@ public class DawnTests
         Host.Run(1f);
         World.Press("A");
         return World.Get<Dawn>("Camera");
-    }
-
-    /// <summary>Runs frames until done holds, for at most that many seconds.</summary>
-    private static void Until(Func<bool> done, float seconds)
-    {
-        for (int i = Mathf.RoundToInt(seconds * 60); i > 0 && !done(); i--) Host.Step();
-        Assert.True(done());
     }
 
     /// <summary>Puts the thing 20 ahead of the bear at its height (its z, which marks a health POW, kept); runs 0.2 s.</summary>
@@ -109,13 +101,13 @@ public class DawnTests
     public void ThePlaneDropsTheBombThatLeavesFireOnTheTargetTile()
     {
         Dawn dawn = Run();
-        Until(() => dawn.bomb.target != null, 30f);
+        World.Until(() => dawn.bomb.target != null, 30f);
         Transform target = dawn.bomb.target;
         Assert.True(dawn.plane.activeSelf);
 
-        Until(() => dawn.bomb.gameObject.activeSelf, 5f);
+        World.Until(() => dawn.bomb.gameObject.activeSelf, 5f);
         Assert.Equal(new Vector3(dawn.plane.transform.localPosition.x, 36f, 100f), dawn.bomb.transform.localPosition);
-        Until(() => dawn.bomb.target == null, 5f);
+        World.Until(() => dawn.bomb.target == null, 5f);
         Assert.Equal(new Vector3(target.position.x, target.position.y + 32f, 100f), dawn.fire.transform.position);
         Assert.False(dawn.bomb.GetComponent<SpriteRenderer>().enabled);
         Host.Run(0.5f);
@@ -155,14 +147,14 @@ public class DawnTests
     {
         Dawn dawn = Run();
         Transform pow = dawn.pow.transform;
-        Until(() => pow.position.y < 0f, 10f); // a new tile takes the POW once it is parked ahead
+        World.Until(() => pow.position.y < 0f, 10f); // a new tile takes the POW once it is parked ahead
         Assert.Same(dawn.pows[0], pow.GetComponent<SpriteRenderer>().sprite);
         Ahead(dawn, dawn.pow);
         Assert.True(dawn.bear.doubleJump);
         Assert.True(dawn.bear.point[0].enabled);
 
         Ahead(dawn, dawn.fire); // health 2
-        Until(() => pow.position.z > 100f, 10f);
+        World.Until(() => pow.position.z > 100f, 10f);
         Assert.Same(dawn.pows[1], pow.GetComponent<SpriteRenderer>().sprite);
         Ahead(dawn, dawn.pow);
         Assert.Equal(3, dawn.bear.health);

@@ -33,8 +33,6 @@ public class UnderlineTests
         Assert.True(done());
     }
 
-    private static void Press(params string[] names) { foreach (string name in names) World.Press(name); }
-
     /// <summary>Up walks a seat, Down turns round: each takes half a second.</summary>
     private static void Walk(params string[] names)
     {
@@ -45,34 +43,28 @@ public class UnderlineTests
         }
     }
 
-    private static void RunUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 600 && !done(); i++) Host.Step();
-        Assert.True(done());
-    }
-
     /// <summary>English, the disclaimer, then the main menu.</summary>
     private static void MainMenu(int unlocked = 0)
     {
         World.Start();
         if (unlocked > 0) PlayerPrefs.SetInt("UL_SeqUnlock", unlocked);
         World.Start(3, keepPrefs: true);
-        Press("A", "A");
+        World.Press("A", "A");
     }
 
     /// <summary>New Game, the tutorial, chapter 1's opening: A7 starts talking.</summary>
     private static void ChapterOne()
     {
         MainMenu();
-        Press("A", "A");
-        RunUntil(() => UL.manager.gameState == 20);
+        World.Press("A", "A");
+        World.Until(() => UL.manager.gameState == 20, 10f);
     }
 
     /// <summary>A saved game: Continue loads the highest unlocked chapter; its opening stop ends.</summary>
     private static void Continue(int unlocked)
     {
         MainMenu(unlocked);
-        Press("Down", "A");
+        World.Press("Down", "A");
         Host.Run(6f);
     }
 
@@ -80,7 +72,7 @@ public class UnderlineTests
     public void FromTheConsoleTheLanguageIsSavedAndNewGameShowsTheTutorialThenChapterOne()
     {
         World.Start();
-        Press("A", "Up", "A");
+        World.Press("A", "Up", "A");
         Assert.Equal(3, Host.scene);
         Assert.True(UL.manager.menu.transform.Find("LanguageSelector").gameObject.activeSelf);
         World.Press("A");
@@ -102,7 +94,7 @@ public class UnderlineTests
     public void ContinueLoadsTheHighestUnlockedChapterWithItsPassengers()
     {
         MainMenu(3);
-        Press("Down", "A");
+        World.Press("Down", "A");
         Assert.Equal(3, UL.manager.sequence);
         Assert.Equal("New Driver", World.Get<Text>("SequenceTitle/Title").text);
         Assert.Equal("3", World.Get<Text>("SequenceTitle/Title/Badge/Number").text);
@@ -113,13 +105,13 @@ public class UnderlineTests
     public void SelectChapterRefusesALockedChapterAndLoadsAnUnlockedOne()
     {
         MainMenu(2);
-        Press("Down", "Down", "A");
+        World.Press("Down", "Down", "A");
         Assert.Equal(new[] { "1. Night Shift", "2. Witnesses", "Locked", "Back" },
             Enumerable.Range(0, 4).Select(i => UL.manager.menu.transform.Find("SelectSeq").GetChild(i).GetComponent<Text>().text));
-        Press("Down", "Down", "A");
+        World.Press("Down", "Down", "A");
         Assert.Equal(0, UL.manager.sequence);
         Assert.True(UL.manager.menu.transform.Find("SelectSeq").gameObject.activeSelf);
-        Press("Up", "A");
+        World.Press("Up", "A");
         Assert.Equal(2, UL.manager.sequence);
         Assert.Equal("Witnesses", World.Get<Text>("SequenceTitle/Title").text);
         Assert.Equal(new[] { 2, 3, 4 }, Enumerable.Range(0, 9).Where(i => Npcs[i].gameObject.activeSelf));
@@ -129,11 +121,11 @@ public class UnderlineTests
     public void ChapterOneShowsItsTitleThenA7TypesALineThatAFinishesAndMovesOn()
     {
         MainMenu();
-        Press("A", "A");
+        World.Press("A", "A");
         Assert.Equal("Night Shift", World.Get<Text>("SequenceTitle/Title").text);
         Assert.Equal("1", World.Get<Text>("SequenceTitle/Title/Badge/Number").text);
         Assert.Equal(new[] { 0 }, Enumerable.Range(0, 9).Where(i => Npcs[i].gameObject.activeSelf));
-        RunUntil(() => UL.manager.gameState == 20);
+        World.Until(() => UL.manager.gameState == 20, 10f);
         Host.Run(0.1f);
         Assert.Equal("A7", Speaker);
         Assert.InRange(Said.Length, 1, 20);
@@ -151,13 +143,13 @@ public class UnderlineTests
         ChapterOne();
         AUntil(() => Branching);
         Assert.Equal(new[] { "Detective.", "Theta.", "Claire.", "Beta.", "James." }, Options());
-        Press("Down", "A");
+        World.Press("Down", "A");
         AUntil(() => Said == "Noted: Theta.");
         AUntil(() => Branching);
         Assert.Equal(new[] { "Who are you, really?", "Where do I start?", "Give me a moment." }, Options());
         World.Press("Right");
         Assert.Equal(new[] { "The missing conductor" }, Options());
-        Press("Left", "A");
+        World.Press("Left", "A");
         AUntil(() => Said.StartsWith("A humble unit."));
         AUntil(() => Said == "Forget what?");
         Assert.Equal("Theta", Speaker);
@@ -165,7 +157,7 @@ public class UnderlineTests
         Assert.Equal(new[] { "Give me a moment." }, Options());
         World.Press("Right");
         Assert.Equal(new[] { "The missing conductor", "Your memory gap" }, Options());
-        Press("Down", "A");
+        World.Press("Down", "A");
         AUntil(() => Said.StartsWith("Find out who, Theta."));
         World.Press("A");
         Host.Run(3f);
@@ -186,14 +178,14 @@ public class UnderlineTests
         World.Press("Left");
         Assert.Equal("LR2", Speaker);
         AUntil(() => Branching);
-        Press("Down", "A");
+        World.Press("Down", "A");
         AUntil(() => UL.manager.gameState == 10);
         Walk("Down");
         Assert.Equal(180f, Boreas.eulerAngles.y, 1);
         World.Press("Left");
         Assert.Equal("O3", Speaker);
         AUntil(() => Branching);
-        Press("Down", "A");
+        World.Press("Down", "A");
         AUntil(() => UL.manager.gameState == 10);
         Walk("Up");
         Assert.Equal(new Vector3(0, 0, 2), Boreas.position);
@@ -206,7 +198,7 @@ public class UnderlineTests
         AUntil(() => Branching);
         World.Press("A");
         AUntil(() => Branching);
-        Press("Down", "Down", "A");
+        World.Press("Down", "Down", "A");
         AUntil(() => UL.manager.gameState == 10);
         Assert.False(UL.manager.UL_Dialogue.activeSelf);
         World.Press("Left");
@@ -224,7 +216,7 @@ public class UnderlineTests
         Assert.Equal("Next: North Quay", Info);
         World.Press("Left");
         AUntil(() => Branching);
-        Press("Right", "A");
+        World.Press("Right", "A");
         AUntil(() => Said.StartsWith("Oh, this is my stop!"));
         Assert.Equal("Arriving at North Quay", Info);
         AUntil(() => !UL.manager.UL_Dialogue.activeSelf);
@@ -250,7 +242,7 @@ public class UnderlineTests
         Walk("Up");
         World.Press("Right");
         AUntil(() => Branching);
-        Press("Right", "A");
+        World.Press("Right", "A");
         AUntil(() => UL.manager.gameState == 10);
 
         Walk("Down", "Up", "Up");
@@ -279,7 +271,7 @@ public class UnderlineTests
         World.Press("Start");
         Assert.Equal(30, UL.manager.gameState);
         Assert.Equal("Ash Square", Menu("Pause/StationName"));
-        Press("Left", "Left", "Left");
+        World.Press("Left", "Left", "Left");
         Assert.Equal("Lantern Row", Menu("Pause/StationName"));
         World.Press("Left");
         Assert.Equal("Depot", Menu("Pause/StationName"));
@@ -289,7 +281,7 @@ public class UnderlineTests
         World.Press("A");
         Assert.Equal(10, UL.manager.gameState);
         Assert.False(UL.manager.menu.gameObject.activeSelf);
-        Press("Start", "B");
+        World.Press("Start", "B");
         Assert.Equal(0, UL.manager.gameState);
         Assert.True(UL.manager.menu.transform.Find("MainMenu").gameObject.activeSelf);
         Assert.False(Npcs[3].gameObject.activeSelf);
@@ -302,16 +294,16 @@ public class UnderlineTests
         try
         {
             World.Start(3);
-            Press("Down", "A");
+            World.Press("Down", "A");
             Assert.Equal(1, PlayerPrefs.GetInt("Language"));
             World.Start(3, keepPrefs: true);
-            Press("A");
+            World.Press("A");
             Assert.StartsWith("Obra de ficción.", Menu("Disclaimer"));
-            Press("A");
+            World.Press("A");
             Assert.Equal("Nueva partida", Menu("MainMenu/NewGame"));
-            Press("A", "A");
+            World.Press("A", "A");
             Assert.Equal("Turno de noche", World.Get<Text>("SequenceTitle/Title").text);
-            RunUntil(() => UL.manager.gameState == 20);
+            World.Until(() => UL.manager.gameState == 20, 10f);
             World.Press("A");
             Assert.StartsWith("¡Buenas noches! Soy A7", Said);
         }

@@ -49,7 +49,7 @@ public class WispTests
     public void TheMenuLoadsWispWhoseTitleStartsWithTwoLargeBalls()
     {
         World.Start(0);
-        foreach (string button in new[] { "B", "A", "Down", "A" }) World.Press(button);
+        World.Press("B", "A", "Down", "A");
         Wisp wisp = Game;
         Assert.True(wisp.title.activeSelf);
         Assert.Empty(Balls("L"));

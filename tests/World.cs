@@ -22,7 +22,18 @@ public static class World
         Host.Step();
     }
 
-    public static void Press(string name) { Program.Hold(name, 1f / 60f); }
+    /// <summary>Presses each button for one frame, in turn.</summary>
+    public static void Press(params string[] names)
+    {
+        foreach (string name in names) Program.Hold(name, 1f / 60f);
+    }
+
+    /// <summary>Runs frames until done holds, for at most that many seconds.</summary>
+    public static void Until(Func<bool> done, float seconds)
+    {
+        for (int i = Mathf.RoundToInt(seconds * 60); i > 0 && !done(); i--) Host.Step();
+        Assert.True(done());
+    }
 
     public static T Get<T>(string path) { return Build.Find(path).GetComponent<T>(); }
 
