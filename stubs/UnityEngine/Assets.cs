@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (a host, not rebuilt): assets. A renderer is not rebuilt, so textures, sprites,
-// materials and fonts only keep what the scripts set and read; an audio clip is only its length.
+// materials and fonts only keep what the scripts read; an audio clip is only its length.
 using System;
 
 namespace UnityEngine
@@ -26,18 +26,15 @@ namespace UnityEngine
 
     public sealed class Texture2D : Texture
     {
-        private readonly Color[] pixels;
-
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             this.width = width;
             this.height = height;
-            pixels = new Color[width * height];
         }
 
-        public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
+        public void SetPixel(int x, int y, Color color) { }
 
         public void Apply() { }
     }

@@ -28,11 +28,9 @@ namespace UnityEngine
 
     public sealed class Animator : Behaviour
     {
-        private Dictionary<string, object> parameters = new Dictionary<string, object>();
+        public void SetBool(string name, bool value) { }
 
-        public void SetBool(string name, bool value) { parameters[name] = value; }
-
-        public void SetFloat(string name, float value) { parameters[name] = value; }
+        public void SetFloat(string name, float value) { }
     }
 
     /// <summary>Play makes isPlaying true until the clip's length has passed (unless it loops); Stop ends it.</summary>
