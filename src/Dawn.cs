@@ -274,8 +274,8 @@ public class Dawn : MonoBehaviour {
 		countBlank = 0;
 		countGround = 0;
 		lastTileType = 1;
-		bkgPos = 0;
-		starPos = 0;
+		bkgPos = 320;
+		starPos = 322;
 		bear.health = 3;
 		bear.doubleJump = false;
 		showingLeaderboard = 0;
@@ -327,7 +327,7 @@ public class Dawn : MonoBehaviour {
 		//Configurando Fire e Pow.
 		fire.transform.position = new Vector3(60f, 80f, 100f);
 		// Fire and POW start off-screen ahead; a POW further than 88 units ahead of the camera
-		// counts as free for setTile to reuse.
+		// and past the newest tile counts as free for setTile to reuse.
 		pow.transform.position = fire.transform.position;
 		
 		//Configurando Tela.
@@ -356,8 +356,8 @@ public class Dawn : MonoBehaviour {
 
 				//Sorteando pow ou plane.
 				if (UnityEngine.Random.Range (0, 200) > (Mathf.Clamp(totalTime, 10f, 150f))) {
-					// The single POW is only moved when it is not already in view or ahead.
-					if (pow.transform.position.x > transform.position.x + 88f) {
+					// The single POW is only moved when it is not already in view or on a tile ahead.
+					if (pow.transform.position.x > transform.position.x + 88f && pow.transform.position.x > newTile.transform.position.x) {
 						//POW neste chão.
 						if (!bear.GetComponent<Dawn_controller>().doubleJump) {
 							pow.GetComponent<SpriteRenderer>().sprite = pows[0];

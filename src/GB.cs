@@ -20,6 +20,7 @@ public class GB : MonoBehaviour
     private Text GB_Zoom;
     private Text GB_Vibration;
     private Transform GB_Mode_Logo;
+    private Sprite gridSprite;
 
     [HideInInspector]
     public bool axis_H, axis_V;
@@ -159,9 +160,9 @@ public class GB : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.C))
         {
             if (GB_Contrast.IsInteractable())
-                changeMode(false);
+                changeMode(GB_Mode.isOn = false);
             else
-                changeMode(true);
+                changeMode(GB_Mode.isOn = true);
         }
     }
 
@@ -245,7 +246,14 @@ public class GB : MonoBehaviour
             }
         }
         texture.Apply();
+        // Each call makes a new sprite and texture, so the last grid's are freed.
+        if (gridSprite != null)
+        {
+            Destroy(gridSprite.texture);
+            Destroy(gridSprite);
+        }
         Sprite s = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0f, 0f), 1f);
+        gridSprite = s;
         GB_Grid.GetComponent<Image>().sprite = s;
     }
 

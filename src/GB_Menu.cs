@@ -31,10 +31,10 @@ public class GB_Menu : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		if(CnInputManager.GetAxis("Vertical") > 0 && !GB.manager.axis_V){
+		if(CnInputManager.GetAxis("Vertical") > 0 && !GB.manager.axis_V && GB.manager.welcome == 2){
 			pointerMove (-1);
 		}
-		if(CnInputManager.GetAxis("Vertical") < 0 && !GB.manager.axis_V){			
+		if(CnInputManager.GetAxis("Vertical") < 0 && !GB.manager.axis_V && GB.manager.welcome == 2){			
 			pointerMove (1);
 		}
 		if(CnInputManager.GetButtonDown("A")){

@@ -513,6 +513,10 @@ public class UL_Dialogue : MonoBehaviour
                     {
                         startPoint++;
                         printedOptions = writeBranch(focusname.text != "→", startPoint);
+                        // A longer option may leave less room, so the window scrolls on until the
+                        // next option fits in it.
+                        while (branchRealIndex + 1 - startPoint > printedOptions)
+                            printedOptions = writeBranch(focusname.text != "→", ++startPoint);
 
                         branchRealIndex++;
                         // After scrolling down, the cursor is placed from its real index, since

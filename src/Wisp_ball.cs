@@ -42,7 +42,8 @@ public class Wisp_ball : MonoBehaviour {
 			rb.constraints = RigidbodyConstraints2D.FreezeRotation;
 			paused = false;
 		}
-		// Impulse is added to any velocity the ball had before it was pooled.
+		// The velocity the ball had before it was pooled is dropped, so the impulse alone launches it.
+		rb.velocity = Vector2.zero;
 		rb.AddForce(startForce, ForceMode2D.Impulse);
 
 		if (gameObject.name == "Ball_L(Clone)") {

@@ -20,7 +20,9 @@ using UnityEngine.UI;
      }
      void OnDisable()
      {
-         // Restores the full text so the next OnEnable captures it whole rather than partly typed.
+         // Stops the typing (a disabled component keeps its coroutines) and restores the full text
+         // so the next OnEnable captures it whole rather than partly typed.
+         StopAllCoroutines();
          newText.text = origText;
      }
 

@@ -149,6 +149,9 @@ public class DawnTests
         Transform pow = dawn.pow.transform;
         World.Until(() => pow.position.y < 0f, 10f); // a new tile takes the POW once it is parked ahead
         Assert.Same(dawn.pows[0], pow.GetComponent<SpriteRenderer>().sprite);
+        Vector3 placed = pow.position;
+        Host.Run(1f); // and it stays there while newer tiles are laid
+        Assert.Equal(placed, pow.position);
         Ahead(dawn, dawn.pow);
         Assert.True(dawn.bear.doubleJump);
         Assert.True(dawn.bear.point[0].enabled);

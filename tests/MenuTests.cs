@@ -37,6 +37,8 @@ public class MenuTests
         World.Press("Down");
         Assert.Equal(new Vector2(4, -4), World.Get<RectTransform>("GB_Menu/GameSelector/Pointer").anchoredPosition);
         World.Press("Down");
+        World.Press("B");
+        World.Press("Down"); // the info screen keeps the game it shows
         World.Press("A");
         Assert.Equal(2, Host.scene);
         Assert.Null(GameObject.Find("GB_Menu"));
@@ -51,6 +53,13 @@ public class MenuTests
         Assert.Equal("W", welcome.text);
         Host.Run(0.5f);
         Assert.StartsWith("WELCOME TO", welcome.text);
+        Assert.True(welcome.text.Length < 15);
+        printer typing = welcome.GetComponent<printer>();
+        typing.enabled = false;
+        Host.Run(0.5f);
+        Assert.Equal("WELCOME TO THE CONSOLE! NEW GAMES EVERY SEASON.", welcome.text);
+        typing.enabled = true;
+        Host.Run(0.5f);
         Assert.True(welcome.text.Length < 15);
         World.Press("B");
         Assert.False(welcome.gameObject.activeSelf);

@@ -169,6 +169,22 @@ public class UnderlineTests
     }
 
     [Fact]
+    public void ScrollingDownToAnOptionThatTakesMoreLinesKeepsItInView()
+    {
+        ChapterOne();
+        // Options of 1, 2, 2, 2 and 3 lines: the first four fill the seven-line window.
+        int[] words = { 1, 9, 9, 9, 17 };
+        for (int i = 0; i < 5; i++)
+            Book.book["A7_Name_B" + i] = string.Join(" ", Enumerable.Repeat(new string((char)('a' + i), 4), words[i]));
+        AUntil(() => Branching);
+        Assert.Equal(4, Options().Length);
+        World.Press("Down", "Down", "Down", "Down");
+        Assert.StartsWith("eeee", Options().Last());
+        World.Press("Down", "A");
+        AUntil(() => Said == "Noted: James.");
+    }
+
+    [Fact]
     public void BoreasWalksTurnsRoundAndTalksToTheSeatOnEitherSide()
     {
         Continue(2);

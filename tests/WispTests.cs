@@ -74,10 +74,13 @@ public class WispTests
     public void TheChainSplitsLargeIntoMediumIntoSmallIntoNothing()
     {
         Wisp wisp = Play();
+        // The first pooled medium ball was moving when it went back to its depot.
+        Build.Find("Depot_M").transform.GetChild(0).GetComponent<Rigidbody2D>().velocity = new Vector2(-20, 50);
         Shoot(Balls("L")[0], 60);
         Assert.Equal(10, wisp.score);
         Assert.Equal(new[] { 1, 2, 0 }, wisp.ballCount);
         Assert.Equal(new[] { 6f, -2f }, Balls("M").Select(ball => ball.transform.position.x));
+        Assert.Equal(new[] { new Vector2(32, 0), new Vector2(-32, 0) }, Balls("M").Select(ball => ball.GetComponent<Rigidbody2D>().velocity));
         Assert.Single(Balls("L"));
 
         Shoot(Balls("M")[0], 40);

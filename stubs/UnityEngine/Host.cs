@@ -172,6 +172,7 @@ namespace UnityEngine
                 doomed.RemoveAt(0);
                 if (obj.isGone) continue;
                 if (obj is GameObject) DestroyNow((GameObject)obj);
+                else if (!(obj is Component)) obj.destroyed = true;
                 else
                 {
                     Component component = (Component)obj;
