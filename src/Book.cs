@@ -23,15 +23,9 @@ public static class Book
     /// </summary>
     public static void addOne(string id, string value)
     {
-        Book.book.Add(id, value);
-        Debug.Log(string.Concat(new string[]
-        {
-            "ID: ",
-            id,
-            " / Value: ",
-            Book.book[id]
-        }));
-        Debug.Log("Book count: " + Book.book.Count);
+        book.Add(id, value);
+        Debug.Log("ID: " + id + " / Value: " + book[id]);
+        Debug.Log("Book count: " + book.Count);
     }
 
     public static void load_XML_Res(string gameFolder, string pathFile)
@@ -41,8 +35,8 @@ public static class Book
         xmlDocument.XmlResolver = null;
         // Path is gameFolder/language/pathFile under Resources; a missing asset makes the cast
         // null and .text throws.
-        xmlDocument.LoadXml((Resources.Load(gameFolder + "/" + Book.language + "/" + pathFile) as TextAsset).text);
-        Book.add(xmlDocument);
+        xmlDocument.LoadXml((Resources.Load(gameFolder + "/" + language + "/" + pathFile) as TextAsset).text);
+        add(xmlDocument);
     }
 
     /// <summary>
@@ -54,8 +48,8 @@ public static class Book
         XmlDocument xmlDocument = new XmlDocument();
         xmlDocument.XmlResolver = null;
         xmlDocument.LoadXml((Resources.Load(gameFolder + "/CODE/" + pathFile) as TextAsset).text);
-        Book.add(xmlDocument);
-        Book.load_XML_Res(gameFolder, pathFile);
+        add(xmlDocument);
+        load_XML_Res(gameFolder, pathFile);
     }
 
     /// <summary>
@@ -64,41 +58,35 @@ public static class Book
     /// </summary>
     public static void add(XmlDocument xml)
     {
-        bool flag = xml.SelectSingleNode("//text") != null;
-        if (flag)
+        if (xml.SelectSingleNode("//text") != null)
         {
-            foreach (object obj in xml.DocumentElement["text"])
+            // Every child must be an element; a comment or text node inside <text> or <code>
+            // makes the loop's cast throw.
+            foreach (XmlElement element in xml.DocumentElement["text"])
             {
-                // Every child must be an element; a comment or text node inside <text> or <code>
-                // makes this cast throw.
-                XmlElement xmlElement = (XmlElement)obj;
-                string attribute = xmlElement.GetAttribute("id");
-                bool flag2 = !Book.book.ContainsKey(attribute);
-                if (flag2)
+                string id = element.GetAttribute("id");
+                if (!book.ContainsKey(id))
                 {
-                    Book.book.Add(xmlElement.GetAttribute("id"), xmlElement.InnerText);
+                    book.Add(id, element.InnerText);
                 }
                 else
                 {
-                    Debug.LogError("Duplicated ID in book: " + attribute);
+                    Debug.LogError("Duplicated ID in book: " + id);
                 }
             }
         }
-        bool flag3 = xml.SelectSingleNode("//code") != null;
-        if (flag3)
+        if (xml.SelectSingleNode("//code") != null)
         {
-            foreach (object obj2 in xml.DocumentElement["code"])
+            foreach (XmlElement element in xml.DocumentElement["code"])
             {
-                XmlElement xmlElement2 = (XmlElement)obj2;
-                string attribute2 = xmlElement2.GetAttribute("id");
-                bool flag4 = !Book.code.ContainsKey(attribute2);
-                if (flag4)
+                string id = element.GetAttribute("id");
+                if (!code.ContainsKey(id))
                 {
-                    Book.code.Add(xmlElement2.GetAttribute("id"), xmlElement2.InnerText);
+                    code.Add(id, element.InnerText);
                 }
                 else
                 {
-                    Debug.LogError("Duplicated ID in code: " + attribute2);
+                    Debug.LogError("Duplicated ID in code: " + id);
                 }
             }
         }
@@ -114,40 +102,34 @@ public static class Book
     /// </summary>
     public static string read(string id)
     {
-        bool flag = Book.book.ContainsKey(id);
-        string result;
-        if (flag)
+        if (book.ContainsKey(id))
         {
-            result = Book.book[id];
+            return book[id];
         }
         else
         {
             Debug.LogError("ID '" + id + "' not found! (Missing text?)");
-            result = "404!";
+            return "404!";
         }
-        return result;
     }
 
     public static string readCode(string id)
     {
-        bool flag = Book.code.ContainsKey(id);
-        string result;
-        if (flag)
+        if (code.ContainsKey(id))
         {
-            result = Book.code[id];
+            return code[id];
         }
         else
         {
             Debug.LogError("ID '" + id + "' not found! (Missing code?)");
-            result = "404!";
+            return "404!";
         }
-        return result;
     }
 
     public static void clear()
     {
-        Book.book.Clear();
-        Book.code.Clear();
+        book.Clear();
+        code.Clear();
     }
 
     /// <summary>
@@ -156,61 +138,48 @@ public static class Book
     /// </summary>
     public static int count(string textToCount)
     {
-        int num = 0;
-        foreach (char c in textToCount.ToCharArray())
+        int width = 0;
+        foreach (char c in textToCount)
         {
-            bool flag = "mMwW#©Øø".Contains(string.Empty + c);
-            if (flag)
+            if ("mMwW#©Øø".Contains(c))
             {
-                num += 6;
+                width += 6;
             }
             else
             {
-                bool flag2 = "@~Ææ".Contains(string.Empty + c);
-                if (flag2)
+                if ("@~Ææ".Contains(c))
                 {
-                    num += 5;
+                    width += 5;
                 }
                 else
                 {
-                    bool flag3 = "abcdefghjklnopqrsuvxyzABCDEFGHJKLNOPQRSUVXYZ\"$%*+-/023456789<=>\\^_{}¢£¨ÁÉÑÓÚáéñóú".Contains(string.Empty + c);
-                    if (flag3)
+                    if ("abcdefghjklnopqrsuvxyzABCDEFGHJKLNOPQRSUVXYZ\"$%*+-/023456789<=>\\^_{}¢£¨ÁÉÑÓÚáéñóú".Contains(c))
                     {
-                        num += 4;
+                        width += 4;
                     }
                     else
                     {
-                        bool flag4 = "tT()?[]¿Íí".Contains(string.Empty + c);
-                        if (flag4)
+                        if ("tT()?[]¿Íí".Contains(c))
                         {
-                            num += 3;
+                            width += 3;
                         }
                         else
                         {
-                            bool flag5 = " \u00A0iI·!',.1:;`|¡¦".Contains(string.Empty + c);
-                            if (flag5)
+                            if (" \u00A0iI·!',.1:;`|¡¦".Contains(c))
                             {
-                                num += 2;
+                                width += 2;
                             }
-                            else
+                            // "¬" adds no width; any character not listed counts as 4, the common
+                            // width.
+                            else if (c != '¬')
                             {
-                                // This character adds no width.
-                                bool flag6 = "¬".Contains(string.Empty + c);
-                                if (flag6)
-                                {
-                                    num = num;
-                                }
-                                else
-                                {
-                                    // Any character not listed counts as 4, the common width.
-                                    num += 4;
-                                }
+                                width += 4;
                             }
                         }
                     }
                 }
             }
         }
-        return num;
+        return width;
     }
 }
