@@ -225,7 +225,6 @@ public class Dawn : MonoBehaviour {
 	/// </summary>
 	IEnumerator BlinkStart(){
 		gameState = -1;
-		AudioSource camAudio = GetComponent<AudioSource> ();
 		camAudio.clip = sfx [1];
 		camAudio.loop = false;
 		camAudio.Play ();
@@ -346,7 +345,7 @@ public class Dawn : MonoBehaviour {
 		switch (type) {
 			case 1:
 				//Ground
-				newTile = collected.transform.GetChild (0).gameObject;;
+				newTile = collected.transform.GetChild (0).gameObject;
 				newTile.transform.parent = groundLayer.transform;
 				// Each tile sits 16 units right of the last one, and each height level raises it 8
 				// units. For example, level 3 gives y 0 and level 0 gives y -24.
@@ -359,11 +358,11 @@ public class Dawn : MonoBehaviour {
 					// The single POW is only moved when it is not already in view or on a tile ahead.
 					if (pow.transform.position.x > transform.position.x + 88f && pow.transform.position.x > newTile.transform.position.x) {
 						//POW neste chão.
-						if (!bear.GetComponent<Dawn_controller>().doubleJump) {
+						if (!bear.doubleJump) {
 							pow.GetComponent<SpriteRenderer>().sprite = pows[0];
 							pow.transform.position = new Vector3 (newTile.transform.position.x, newTile.transform.position.y + 42f, 100f);
 						} else {
-							if(bear.GetComponent<Dawn_controller>().health<3){
+							if(bear.health<3){
 								pow.GetComponent<SpriteRenderer>().sprite = pows[1];
 								// z 101 instead of 100 marks this POW as a health refill;
 								// Dawn_controller reads z > 100 to tell the two kinds apart.

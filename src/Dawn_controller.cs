@@ -21,7 +21,7 @@ public class Dawn_controller : MonoBehaviour {
 			if (transform.localPosition.x < -56f) {
 				// The bear is pushed back toward x -56 at 4 units per second whenever it falls
 				// behind that point.
-				transform.localPosition = new Vector3 (transform.localPosition.x + ((Mathf.Floor(20f) / 10f) * Time.deltaTime * 2f), transform.localPosition.y, 100f);
+				transform.localPosition = new Vector3 (transform.localPosition.x + 4f * Time.deltaTime, transform.localPosition.y, 100f);
 			}
 
 			//Running?
@@ -32,7 +32,7 @@ public class Dawn_controller : MonoBehaviour {
 					GetComponent<Animator>().SetBool ("Running", false);
 					inAir = true;
 				}
-			} else if (inAir) {
+			} else {
 				if (GetComponent<Rigidbody2D>().velocity.y == 0) {
 					GetComponent<Animator>().SetBool ("Running", true);
 					inAir = false;

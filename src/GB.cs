@@ -80,7 +80,7 @@ public class GB : MonoBehaviour
             font.material.mainTexture.filterMode = FilterMode.Point;
 
         // Orientation is read once; zoomMax is not recomputed on rotation.
-        portrait = (Screen.width < Screen.height) ? true : false;
+        portrait = Screen.width < Screen.height;
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         // Colour is 1-based, from 1 to caseColor.Length, and defaults to 1.
         currentColor = (PlayerPrefs.HasKey("GB_caseColor")) ? PlayerPrefs.GetInt("GB_caseColor") : 1;
@@ -125,13 +125,13 @@ public class GB : MonoBehaviour
     private void LateUpdate()
     {
         if (CnInputManager.GetButtonDown("A") || CnInputManager.GetButtonDown("B") || CnInputManager.GetButtonDown("Start") || CnInputManager.GetButtonDown("Select"))
-            Vibration.Vibrate((long)(vibration * 10));
+            Vibration.Vibrate(vibration * 10);
         // Vibrates once when an axis leaves zero, not every frame it is held.
         if (CnInputManager.GetAxis("Horizontal") != 0)
         {
             if (!axis_H)
             {
-                Vibration.Vibrate((long)(vibration * 10));
+                Vibration.Vibrate(vibration * 10);
                 axis_H = true;
             }
         }
@@ -142,7 +142,7 @@ public class GB : MonoBehaviour
         {
             if (!axis_V)
             {
-                Vibration.Vibrate((long)(vibration * 10));
+                Vibration.Vibrate(vibration * 10);
                 axis_V = true;
             }
         }

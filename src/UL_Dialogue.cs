@@ -399,7 +399,7 @@ public class UL_Dialogue : MonoBehaviour
         // This drops the newline that the loop added after the last line.
         textToParse = textToParse.Trim('\n');
 
-        foreach (char letter in textToParse.ToCharArray())
+        foreach (char letter in textToParse)
         {
             if (letter != '¬')
             {
@@ -459,7 +459,7 @@ public class UL_Dialogue : MonoBehaviour
         // This places the player portrait on the right and mirrors it horizontally, whichever side
         // the conversation uses.
         speakerFace.GetComponent<RectTransform>().anchoredPosition = new Vector2(161, 51);
-        speakerFace.GetComponent<RectTransform>().transform.localScale = new Vector3(-1, 1, 1);
+        speakerFace.GetComponent<RectTransform>().localScale = new Vector3(-1, 1, 1);
         talkCam("player");
 
         // This waits one frame so that the button press which opened the branch is not read as a
@@ -838,7 +838,7 @@ public class UL_Dialogue : MonoBehaviour
         string tempLine = string.Empty;
         string tempWord = string.Empty;
 
-        foreach (char character in givenText.ToCharArray())
+        foreach (char character in givenText)
         {
             if (character != ' ')
             {
@@ -927,7 +927,7 @@ public class UL_Dialogue : MonoBehaviour
     public void talkCam(string face)
     {
         // talkLeft mirrors the camera's x offset and yaw.
-        int talkCamSide = (UL.manager.talkLeft == true) ? -1 : 1;
+        int talkCamSide = UL.manager.talkLeft ? -1 : 1;
 
         switch (face)
         {
@@ -999,12 +999,12 @@ public class UL_Dialogue : MonoBehaviour
             if (UL.manager.talkLeft)
             {
                 speakerFace.GetComponent<RectTransform>().anchoredPosition = new Vector2(161, 51);
-                speakerFace.GetComponent<RectTransform>().transform.localScale = new Vector3(-1, 1, 1);
+                speakerFace.GetComponent<RectTransform>().localScale = new Vector3(-1, 1, 1);
             }
             else
             {
                 speakerFace.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 51);
-                speakerFace.GetComponent<RectTransform>().transform.localScale = new Vector3(1, 1, 1);
+                speakerFace.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
             }
         }
         else
@@ -1012,12 +1012,12 @@ public class UL_Dialogue : MonoBehaviour
             if (UL.manager.talkLeft)
             {
                 speakerFace.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 51);
-                speakerFace.GetComponent<RectTransform>().transform.localScale = new Vector3(1, 1, 1);
+                speakerFace.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
             }
             else
             {
                 speakerFace.GetComponent<RectTransform>().anchoredPosition = new Vector2(161, 51);
-                speakerFace.GetComponent<RectTransform>().transform.localScale = new Vector3(-1, 1, 1);
+                speakerFace.GetComponent<RectTransform>().localScale = new Vector3(-1, 1, 1);
             }
         }
     }

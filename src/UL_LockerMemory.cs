@@ -258,7 +258,7 @@ public class UL_LockerMemory : MonoBehaviour
 
 		seqTitle.gameObject.SetActive(false);
 		sequenceTitle.SetActive(false);
-		yield return new UnityEngine.WaitForSeconds(1.5f);
+		yield return new WaitForSeconds(1.5f);
 
 		// Takes the title off the screen, which also ends the flicker loop in flickSeqTitle.
 		UL.manager.gameState = 20;
@@ -279,7 +279,7 @@ public class UL_LockerMemory : MonoBehaviour
 		UL.manager.requestMemory(0);
 		UL.manager.menu.showMenu(6);
 
-		yield return new UnityEngine.WaitForSeconds(2.1f);
+		yield return new WaitForSeconds(2.1f);
 		// The train keeps moving for 2.1 seconds after the end menu appears.
 		UL.manager.trainMoving = false;
 	}
@@ -446,9 +446,9 @@ public class UL_LockerMemory : MonoBehaviour
 		{
 			seqTitle.color = new Color32(129,169,175,255);
 			// The dim colour lasts a random 0.05–0.5 s, and the bright colour lasts 0.1 s.
-			yield return new UnityEngine.WaitForSeconds(Random.Range(0.05f,0.5f));
+			yield return new WaitForSeconds(Random.Range(0.05f,0.5f));
 			seqTitle.color = new Color32(197,247,255,255);
-			yield return new UnityEngine.WaitForSeconds(0.1f);
+			yield return new WaitForSeconds(0.1f);
 		}
 	}
 }

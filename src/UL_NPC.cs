@@ -26,6 +26,6 @@ public class UL_NPC : MonoBehaviour {
     public void talk() {
         UL.manager.UL_Dialogue.SetActive(true);
         // The dialogue starts from lastID, which begins equal to firstID.
-        UL_Dialogue.manager.talk(lastID, this.GetComponent<UL_NPC>());
+        UL_Dialogue.manager.talk(lastID, this);
     }
 }

@@ -58,24 +58,24 @@ public class Wisp : MonoBehaviour {
 		// 0 small, 1 medium, 2 large. The counts fit the spawn caps in wispManager plus the splits
 		// that follow.
 		for (int i = 0; i < 16; i++) {
-			GameObject wispBall = (GameObject)Instantiate (ballsOrig [0]);
+			GameObject wispBall = Instantiate (ballsOrig [0]);
 			wispBall.GetComponent<Wisp_ball> ().ballDepot = ballDepot;
 			wispBall.GetComponent<Wisp_ball> ().ballLayer = ballLayer;
-			wispBall.GetComponent<Wisp_ball> ().wisp = GetComponent<Wisp> ();
+			wispBall.GetComponent<Wisp_ball> ().wisp = this;
 			wispBall.transform.parent = ballDepot [0].transform;
 		}
 		for (int i = 0; i < 8; i++) {
-			GameObject wispBall = (GameObject)Instantiate (ballsOrig [1]);
+			GameObject wispBall = Instantiate (ballsOrig [1]);
 			wispBall.GetComponent<Wisp_ball> ().ballDepot = ballDepot;
 			wispBall.GetComponent<Wisp_ball> ().ballLayer = ballLayer;
-			wispBall.GetComponent<Wisp_ball> ().wisp = GetComponent<Wisp> ();
+			wispBall.GetComponent<Wisp_ball> ().wisp = this;
 			wispBall.transform.parent = ballDepot [1].transform;
 		}
 		for (int i = 0; i < 4; i++) {
-			GameObject wispBall = (GameObject)Instantiate (ballsOrig [2]);
+			GameObject wispBall = Instantiate (ballsOrig [2]);
 			wispBall.GetComponent<Wisp_ball> ().ballDepot = ballDepot;
 			wispBall.GetComponent<Wisp_ball> ().ballLayer = ballLayer;
-			wispBall.GetComponent<Wisp_ball> ().wisp = GetComponent<Wisp> ();
+			wispBall.GetComponent<Wisp_ball> ().wisp = this;
 			wispBall.transform.parent = ballDepot [2].transform;
 		}
 	}

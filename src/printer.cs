@@ -28,7 +28,7 @@ using UnityEngine.UI;
 
      IEnumerator type()
      {
-         foreach (var letter in origText.ToCharArray())
+         foreach (var letter in origText)
          {
              newText.text += letter;
              // At 20 per second, each character waits 0.05 s.
