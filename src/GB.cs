@@ -252,9 +252,8 @@ public class GB : MonoBehaviour
             Destroy(gridSprite.texture);
             Destroy(gridSprite);
         }
-        Sprite s = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0f, 0f), 1f);
-        gridSprite = s;
-        GB_Grid.GetComponent<Image>().sprite = s;
+        gridSprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0f, 0f), 1f);
+        GB_Grid.GetComponent<Image>().sprite = gridSprite;
     }
 
     /// <summary>

@@ -237,14 +237,12 @@ public class UL_Dialogue : MonoBehaviour
             // Option ids are built from the branch id minus its last six characters. For example,
             // "Q1_Branch" becomes "Q1_", and its options are then read from "Q1_B0", "Q1_B1" and
             // so on, with focus options from "Q1_F0".
-            string tempID = parentID + "B" + i;
-            readBranchOption(tempID, false);
+            readBranchOption(parentID + "B" + i, false);
         }
 
         for (int i = 0; i < focusBranches; i++)
         {
-            string tempID = parentID + "F" + i;
-            readBranchOption(tempID, true);
+            readBranchOption(parentID + "F" + i, true);
         }
 
         // The focus plate appears only when focus is unlocked and at least one focus option passed
@@ -337,9 +335,9 @@ public class UL_Dialogue : MonoBehaviour
         {
             // Each entry looks like "Name(5" and sets locker["Name"] to 5. Names that are not
             // already in the locker are ignored, so this never adds keys.
-            foreach (Match unlockDecode in Regex.Matches(code, @"(?<=unlock=)\w+\(\d*"))
+            foreach (Match unlock in Regex.Matches(code, @"(?<=unlock=)\w+\(\d*"))
             {
-                string[] array = unlockDecode.Value.Split('(');
+                string[] array = unlock.Value.Split('(');
                 if (UL.manager.locker.ContainsKey(array[0]))
                 {
                     UL.manager.locker[array[0]] = int.Parse(array[1]);
@@ -597,14 +595,12 @@ public class UL_Dialogue : MonoBehaviour
     /// <summary>
     /// Retrieves text (and conditionals) from given id and adds text to branch lists for later. 
     /// </summary>
-    /// <param name="tempID"></param>
+    /// <param name="id"></param>
     /// <param name="focus"></param>
-    private void readBranchOption(string tempID, bool focus)
+    private void readBranchOption(string id, bool focus)
     {
-        bool valid = true;
-
-        string text = Book.read(tempID);
-        string code = Book.readCode(tempID);
+        string text = Book.read(id);
+        string code = Book.readCode(id);
 
         if (text.Contains("[copy="))
         {
@@ -622,7 +618,7 @@ public class UL_Dialogue : MonoBehaviour
         }
 
         // Branch Conditonal checks
-        bool decoded = true;
+        bool unlocked = true;
 
         // LockDown
         if (code.Contains("[lockDown="))
@@ -637,7 +633,7 @@ public class UL_Dialogue : MonoBehaviour
                     // value. A key missing from the locker is logged and does not hide it.
                     if (UL.manager.locker[array[0]] < int.Parse(array[1]))
                     {
-                        decoded = false;
+                        unlocked = false;
                     }
                 }
                 else
@@ -659,7 +655,7 @@ public class UL_Dialogue : MonoBehaviour
                     // value.
                     if (UL.manager.locker[array[0]] > int.Parse(array[1]))
                     {
-                        decoded = false;
+                        unlocked = false;
                     }
                 }
                 else
@@ -691,15 +687,14 @@ public class UL_Dialogue : MonoBehaviour
             // This replaces any earlier lockDown or lockUp result. When lockHide is present, the
             // option shows only if at least one listed flag is above its value, whatever the other
             // checks said.
-            decoded = hide;
+            unlocked = hide;
         }
 
         // Close gate if all checks pass
-        if (decoded)
+        if (unlocked)
         {
-            // Because valid is always true here, this just sends focus options to the focus lists
-            // and the others to the main lists.
-            if (focus == valid)
+            // Focus options go to the focus lists and the others to the main lists.
+            if (focus)
             {
                 focusText.Add(text);
                 focusGoto.Add(Regex.Match(code, @"(?<=goto=)\w+").Value);
@@ -714,11 +709,9 @@ public class UL_Dialogue : MonoBehaviour
 
     private int writeBranch(bool focus, int startPoint)
     {
-        bool valid = true;
+        List<string> options;
 
-        List<string> tempLines = new List<string>();
-
-        int returnInfo = 0;
+        int shownOptions = 0;
 
         if (!focus)
         {
@@ -728,11 +721,11 @@ public class UL_Dialogue : MonoBehaviour
             nameplate.text = names[UL.manager.locker["Player"].ToString()];
             focusname.text = "→";
 
-            tempLines = branchText;
+            options = branchText;
 
         }
         // Bug Test 2.3.18
-        else if (focus == valid)
+        else
         {
             branchCursor.color = scrollBar.GetComponent<Image>().color =
                 arrows[1].color = arrows[0].color = box.color = backBox.color =
@@ -740,7 +733,7 @@ public class UL_Dialogue : MonoBehaviour
             nameplate.text = "←";
             focusname.text = Book.read("Focus");
 
-            tempLines = focusText;
+            options = focusText;
         }
 
         backNameplate.GetComponent<RectTransform>().sizeDelta = new Vector2(Book.count(nameplate.text) + 3, 9);
@@ -753,41 +746,41 @@ public class UL_Dialogue : MonoBehaviour
 
         // Add options to array
         int lineCount = 0;
-        for (int i = 0; i < tempLines.Count - startPoint; i++)
+        for (int i = 0; i < options.Count - startPoint; i++)
         {
-            List<string> tempLines2 = textDivider(tempLines[i + startPoint], 151);
+            List<string> optionLines = textDivider(options[i + startPoint], 151);
             // The options panel holds seven text lines in total. An option that would overflow it
             // is left for scrolling, together with every option after it.
-            if (lineCount + tempLines2.Count > 7)
+            if (lineCount + optionLines.Count > 7)
             {
                 break;
             }
 
-            optText[i].GetComponent<RectTransform>().sizeDelta = new Vector2(155, 7 * tempLines2.Count);
+            optText[i].GetComponent<RectTransform>().sizeDelta = new Vector2(155, 7 * optionLines.Count);
             optText[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -7 * (lineCount));
 
-            lineCount += tempLines2.Count;
+            lineCount += optionLines.Count;
 
-            for (int j = 0; j < tempLines2.Count; j++)
+            for (int j = 0; j < optionLines.Count; j++)
             {
                 if (j == 0)
                 {
-                    optText[i].text += "·" + tempLines2[j];
+                    optText[i].text += "·" + optionLines[j];
                 }
                 else
                 {
                     // Continuation lines start with an invisible "t" so that they line up with the
                     // text after the bullet on the first line.
-                    optText[i].text += "\n<color=#00000000>t</color>" + tempLines2[j];
+                    optText[i].text += "\n<color=#00000000>t</color>" + optionLines[j];
                 }
             }
 
-            returnInfo++;
+            shownOptions++;
         }
 
         // This returns the index of the last option shown, not how many were shown, so it is -1
         // when nothing fits. The cursor code compares visual indices against it directly.
-        return returnInfo - 1;
+        return shownOptions - 1;
     }
 
     private IEnumerator finishedTextButton()

@@ -369,8 +369,8 @@ public class Wisp : MonoBehaviour {
 		tmpBall.GetComponent<SpriteRenderer> ().color = new Color (1, 1, 1, 0);
 		while (tmpBall.transform.position.y > origY - 13) {
 			tmpBall.transform.position -= new Vector3 (0, Time.deltaTime * 12, 0);
-			float tempColor = Mathf.Abs (tmpBall.transform.position.y - origY) / 16;
-			tmpBall.GetComponent<SpriteRenderer> ().color = new Color (1, 1, 1, Mathf.Clamp01 (tempColor));
+			float alpha = Mathf.Abs (tmpBall.transform.position.y - origY) / 16;
+			tmpBall.GetComponent<SpriteRenderer> ().color = new Color (1, 1, 1, Mathf.Clamp01 (alpha));
 			yield return null;
 		}
 		tmpBall.GetComponent<SpriteRenderer> ().color = new Color (1, 1, 1, 1);
@@ -431,7 +431,7 @@ public class Wisp : MonoBehaviour {
 				wallMoving = true;
 				StartCoroutine (screenShake ());
 				// Gets target to move to
-				BoxCollider2D temp = walls [side];
+				BoxCollider2D wall = walls [side];
 				Vector3 orig = walls [side].transform.position;
 				switch (side) {
 				case(0):
@@ -452,8 +452,8 @@ public class Wisp : MonoBehaviour {
 				audioManager.Play ();
 				// Lerp moves in 0.2 steps and holds for 0.4 s each, about 2 s per push. Exact
 				// equality is reached only because step passes 1 and Lerp clamps to dest.
-				while (temp.transform.position != dest) {
-					temp.transform.position = Vector3.Lerp (orig, dest, step);
+				while (wall.transform.position != dest) {
+					wall.transform.position = Vector3.Lerp (orig, dest, step);
 					step += 0.2f;
 					yield return new WaitForSeconds (.4f);
 				}
