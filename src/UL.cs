@@ -63,7 +63,7 @@ public class UL : MonoBehaviour {
 		switch (gameState) {
 		case 0: //Gamestate: Menu
 			break;
-		case 9: //Station Stop
+		case GameState.Exploring: //Station Stop
 			switch (sequence) {
 			case 1:
 				// Locker keys such as "Seq1End" and "Player" must already be filled, or the
@@ -107,7 +107,7 @@ public class UL : MonoBehaviour {
 			}
 			break;
 		case 10: //Default
-		case 20: //Dialogue
+		case GameState.Dialogue: //Dialogue
 			if (CnInputManager.GetButtonDown("Select") || CnInputManager.GetButtonDown("Start")) {
 				manager.play (2, false);
 				menu.gameObject.SetActive (true);
@@ -123,7 +123,7 @@ public class UL : MonoBehaviour {
 				menu.showMenu (10); //No help
 				menu.gameObject.SetActive (false);
 				if (UL_Dialogue.activeSelf) {
-					gameState = 20;
+					gameState = GameState.Dialogue;
 				} else {
 					gameState = 10;
 				}

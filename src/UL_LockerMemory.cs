@@ -261,7 +261,7 @@ public class UL_LockerMemory : MonoBehaviour
 		yield return new WaitForSeconds(1.5f);
 
 		// Takes the title off the screen, which also ends the flicker loop in flickSeqTitle.
-		UL.manager.gameState = 20;
+		UL.manager.gameState = GameState.Dialogue;
 		UL.manager.talkLeft = true;
 		npcs[0].talk();
 	}

@@ -131,7 +131,7 @@ public class UL_Menu : MonoBehaviour {
                 if (CnInputManager.GetButtonDown("A")) {
                     // Pressing A keeps the saved language choice, so the next showMenu(0) can put
                     // the cursor back on it.
-                    UL.manager.play(4, false);
+                    UL.manager.play(AC.confirm, false);
 
                     switch (index) {
                         case 1:
@@ -150,7 +150,7 @@ public class UL_Menu : MonoBehaviour {
                 }
 
                 if (CnInputManager.GetAxis("Vertical") != 0f && !GB.manager.axis_V) {
-                    UL.manager.play(1, true);
+                    UL.manager.play(AC.cursorMove, true);
                     // The sign of the axis gives one step of plus or minus 1. Moving the stick up
                     // (positive) lowers the index in moveCursor.
                     moveCursor(Mathf.Sign(CnInputManager.GetAxis("Vertical")), languages);
@@ -160,14 +160,14 @@ public class UL_Menu : MonoBehaviour {
             case 1: // DISCLAIMER
             case 6: // ENDING
                 if (CnInputManager.GetButtonDown("A")) {
-                    UL.manager.play(4, false);
+                    UL.manager.play(AC.confirm, false);
                     showMenu(2);
                 }
                 break;
 
             case 2: // MAIN MENU
                 if (CnInputManager.GetButtonDown("A")) {
-                    UL.manager.play(4, false);
+                    UL.manager.play(AC.confirm, false);
 
                     switch (index) {
                         case 1: // CONTINUE
@@ -200,14 +200,14 @@ public class UL_Menu : MonoBehaviour {
                 }
 
                 if (CnInputManager.GetAxis("Vertical") != 0f && !GB.manager.axis_V) {
-                    UL.manager.play(1, true);
+                    UL.manager.play(AC.cursorMove, true);
                     moveCursor(Mathf.Sign(CnInputManager.GetAxis("Vertical")), options);
                 }
                 break;
 
             case 3: // SELECT SEQUENCE
                 if (CnInputManager.GetButtonDown("A")) {
-                    UL.manager.play(4, false);
+                    UL.manager.play(AC.confirm, false);
 
                     switch (index) {
                         case 1:
@@ -239,14 +239,14 @@ public class UL_Menu : MonoBehaviour {
                 }
 
                 if (CnInputManager.GetAxis("Vertical") != 0f && !GB.manager.axis_V) {
-                    UL.manager.play(1, true);
+                    UL.manager.play(AC.cursorMove, true);
                     moveCursor(Mathf.Sign(CnInputManager.GetAxis("Vertical")), sequences);
                 }
                 break;
 
             case 4: // TEXT TUTORIAL
                 if (CnInputManager.GetButtonDown("A")) {
-                    UL.manager.play(4, false);
+                    UL.manager.play(AC.confirm, false);
                     UL.manager.requestMemory(1);
                     tutorial.gameObject.SetActive(false);
                 }
@@ -254,7 +254,7 @@ public class UL_Menu : MonoBehaviour {
 
             case 5: // MAP
                 if (CnInputManager.GetAxis("Horizontal") != 0f && !GB.manager.axis_H) {
-                    UL.manager.play(1, true);
+                    UL.manager.play(AC.cursorMove, true);
                     // The map moves along the horizontal axis by one station per step. Going past
                     // either end wraps around.
                     mapIndex += Mathf.FloorToInt(Mathf.Sign(CnInputManager.GetAxis("Horizontal")));
