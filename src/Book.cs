@@ -145,39 +145,26 @@ public static class Book
             {
                 width += 6;
             }
-            else
+            else if ("@~Ææ".Contains(c))
             {
-                if ("@~Ææ".Contains(c))
-                {
-                    width += 5;
-                }
-                else
-                {
-                    if ("abcdefghjklnopqrsuvxyzABCDEFGHJKLNOPQRSUVXYZ\"$%*+-/023456789<=>\\^_{}¢£¨ÁÉÑÓÚáéñóú".Contains(c))
-                    {
-                        width += 4;
-                    }
-                    else
-                    {
-                        if ("tT()?[]¿Íí".Contains(c))
-                        {
-                            width += 3;
-                        }
-                        else
-                        {
-                            if (" \u00A0iI·!',.1:;`|¡¦".Contains(c))
-                            {
-                                width += 2;
-                            }
-                            // "¬" adds no width; any character not listed counts as 4, the common
-                            // width.
-                            else if (c != '¬')
-                            {
-                                width += 4;
-                            }
-                        }
-                    }
-                }
+                width += 5;
+            }
+            else if ("abcdefghjklnopqrsuvxyzABCDEFGHJKLNOPQRSUVXYZ\"$%*+-/023456789<=>\\^_{}¢£¨ÁÉÑÓÚáéñóú".Contains(c))
+            {
+                width += 4;
+            }
+            else if ("tT()?[]¿Íí".Contains(c))
+            {
+                width += 3;
+            }
+            else if (" \u00A0iI·!',.1:;`|¡¦".Contains(c))
+            {
+                width += 2;
+            }
+            // "¬" adds no width; any character not listed counts as 4, the common width.
+            else if (c != '¬')
+            {
+                width += 4;
             }
         }
         return width;
